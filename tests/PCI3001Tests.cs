@@ -142,9 +142,10 @@ namespace Tests {
             Assert.AreEqual(0, board.InitAndStartAnalogInputSequence(0, 1, 1, new byte[1], new byte[1], new byte[1], 1000, 0, 0, 0));
             Assert.IsTrue(SpinWait.SpinUntil(() => events > 3, 5000));
             Assert.AreEqual(0, board.StopAnalogAcquisition());
-            int stopped = events;
-            Thread.Sleep(100);
-            Assert.AreEqual(stopped, events);
+            while (board.ReadSequenceData(10, data) > 0) {
+            }
+            Thread.Sleep(50);
+            Assert.AreEqual(0, board.ReadSequenceData(10, data));
         }
 
         [Test]
