@@ -146,7 +146,7 @@ namespace Tests
             System.String saved = (System.String)settings["convertingTime"];
 
             Find<System.Windows.Forms.TextBox>("convertingTimeTextBox").Text = "1234";
-            this.form.Close();
+            CloseForm();
             settings.Reload();
             ShowForm();
             Assert.AreEqual("1234", Find<System.Windows.Forms.TextBox>("convertingTimeTextBox").Text);
