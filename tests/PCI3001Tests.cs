@@ -120,6 +120,15 @@ namespace Tests {
             Assert.IsTrue(SpinWait.SpinUntil(() => received != null, 5000));
             Assert.AreEqual(900, received[0]);
             Assert.AreEqual(200, received[1]);
+
+            // More samples than the 16 Args starts with, here a channel read twice.
+            byte[] channels = new byte[17];
+            channels[16] = 8;
+            received = null;
+            Assert.AreEqual(0, board.ReadMoreAnalogInputs(17, channels, new byte[17], new byte[17], 10, 1, new ushort[17]));
+            Assert.IsTrue(SpinWait.SpinUntil(() => received != null, 5000));
+            Assert.AreEqual(100, received[15]);
+            Assert.AreEqual(900, received[16]);
         }
 
         [Test]

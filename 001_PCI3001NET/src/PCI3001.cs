@@ -101,8 +101,7 @@ namespace PCI3001_NET {
     }
 
     /// <summary>
-    /// Args is sized for 16 samples, the most one end-of-sequence interrupt can deliver here
-    /// without an exception.
+    /// Args starts with 16 samples and grows when an end-of-sequence interrupt delivers more.
     /// </summary>
     public class EndOfSequenceEventArgs {
         public byte FifoOverflow;
@@ -253,9 +252,11 @@ namespace PCI3001_NET {
                 endOfSequenceEventArgs.FifoOverflow = overflow;
                 endOfSequenceEventArgs.ArgsSize= argsSize;
                 Marshal.Copy(args, data, 0, (int)argsSize*2);
-                // Args holds 16 entries, so an argsSize above 16 throws IndexOutOfRangeException
-                // here; only the first argsSize entries are fresh, the rest keep values from
-                // earlier interrupts.
+                if (endOfSequenceEventArgs.Args.Length < argsSize) {
+                    endOfSequenceEventArgs.Args = new UInt16[argsSize];
+                }
+                // Only the first argsSize entries are fresh, the rest keep values from earlier
+                // interrupts.
                 for (int i = 0; i < (int)argsSize; i++) {
                     // BitConverter uses the machine's byte order, which is little-endian on the
                     // platforms .NET Framework runs on.
