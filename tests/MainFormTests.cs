@@ -137,6 +137,17 @@ namespace Tests
             Assert.AreEqual("20", Value(1));
             Assert.IsTrue(WaitFor(() => Find<System.Windows.Forms.GroupBox>("boardSelectionGroupBox").Enabled));
             Assert.IsTrue(Find<System.Windows.Forms.GroupBox>("readMoreAnalogInputsGroupBox").Enabled);
+
+            // A read that fails brings no interrupt: the form is freed once the error is shown.
+            foreach (System.Windows.Forms.ListViewItem item in Find<System.Windows.Forms.ListView>("channelsListView").Items)
+            {
+                item.Checked = false;
+            }
+            this.dialogCloser.Interval = 100;
+            Find<System.Windows.Forms.Button>("readButton").PerformClick();
+            Assert.IsTrue(Find<System.Windows.Forms.GroupBox>("boardSelectionGroupBox").Enabled);
+            Assert.IsTrue(Find<System.Windows.Forms.GroupBox>("readMoreAnalogInputsGroupBox").Enabled);
+            Assert.IsFalse(Find<System.Windows.Forms.StatusStrip>("mainStatusStrip").Items["progressToolStripProgressBar"].Visible);
         }
 
         [Test]

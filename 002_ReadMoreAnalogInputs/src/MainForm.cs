@@ -392,7 +392,7 @@ namespace ReadMoreAnalogInputs
 
             System.Int32 error = 0;
 
-            // Re-enabled by IrqGuiAction when the end-of-sequence event arrives.
+            // Re-enabled by IrqGuiAction when the end-of-sequence event arrives, or below on an error.
             this.boardSelectionGroupBox.Enabled = false;
             this.readMoreAnalogInputsGroupBox.Enabled = false;
 
@@ -407,6 +407,10 @@ namespace ReadMoreAnalogInputs
             if (error != 0)
             {
                 System.Windows.Forms.MessageBox.Show("Error while setting the analog input mode: " + error, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                this.progressToolStripProgressBar.Visible = false;
+                this.statusToolStripStatusLabel.Visible = false;
+                this.boardSelectionGroupBox.Enabled = true;
+                this.readMoreAnalogInputsGroupBox.Enabled = true;
                 return;
             }
 
@@ -424,6 +428,10 @@ namespace ReadMoreAnalogInputs
             if (error != 0)
             {
                 System.Windows.Forms.MessageBox.Show("Error while reading the analog inputs: " + error, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                this.progressToolStripProgressBar.Visible = false;
+                this.statusToolStripStatusLabel.Visible = false;
+                this.boardSelectionGroupBox.Enabled = true;
+                this.readMoreAnalogInputsGroupBox.Enabled = true;
             }
         }
     }
