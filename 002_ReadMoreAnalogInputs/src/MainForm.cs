@@ -269,16 +269,16 @@ namespace ReadMoreAnalogInputs
             System.ComponentModel.BackgroundWorker bw = sender as System.ComponentModel.BackgroundWorker;
             ReadWorkerParameters param = e.Argument as ReadWorkerParameters;
 
-            // Every channel is read with mode and gain 0.
+            // Every channel is read with gain and polarity 0.
             System.Byte[] index = new System.Byte[param.index.Count];
-            System.Byte[] mode = new System.Byte[param.index.Count];
             System.Byte[] gain = new System.Byte[param.index.Count];
+            System.Byte[] polarity = new System.Byte[param.index.Count];
 
             for (System.Int32 i = 0; i < param.index.Count; i++)
             {
                 index[i] = (System.Byte)param.index[i];
-                mode[i] = 0;
                 gain[i] = 0;
+                polarity[i] = 0;
             }
 
             // Set the input mode...
@@ -302,7 +302,7 @@ namespace ReadMoreAnalogInputs
                 }
 
                 // Read the analog inputs...
-                error = param.board.ReadMoreAnalogInputs((System.Byte)param.index.Count, index, mode, gain, param.convertingTime, 0, value);
+                error = param.board.ReadMoreAnalogInputs((System.Byte)param.index.Count, index, gain, polarity, param.convertingTime, 0, value);
                 if (error != 0)
                 {
                     System.Windows.Forms.MessageBox.Show("Error while reading the analog inputs: " + error, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
@@ -399,8 +399,8 @@ namespace ReadMoreAnalogInputs
             List<int> selectedIndex = GetSelectedIndexes();
 
             System.Byte[] index = new System.Byte[selectedIndex.Count];
-            System.Byte[] mode = new System.Byte[selectedIndex.Count];
             System.Byte[] gain = new System.Byte[selectedIndex.Count];
+            System.Byte[] polarity = new System.Byte[selectedIndex.Count];
 
             // Set the input mode...
             error = this.board.SetAnalogInputMode((System.Byte)((this.singleEndedRadioButton.Checked == true) ? 1 : 2));
@@ -419,12 +419,12 @@ namespace ReadMoreAnalogInputs
             for (System.Int32 i = 0; i < selectedIndex.Count; i++)
             {
                 index[i] = (System.Byte)selectedIndex[i];
-                mode[i] = 0;
                 gain[i] = 0;
+                polarity[i] = 0;
             }
 
             // Read the channels...
-            error = this.board.ReadMoreAnalogInputs((System.Byte)selectedIndex.Count, index, mode, gain, convertingTime, 1, value);
+            error = this.board.ReadMoreAnalogInputs((System.Byte)selectedIndex.Count, index, gain, polarity, convertingTime, 1, value);
             if (error != 0)
             {
                 System.Windows.Forms.MessageBox.Show("Error while reading the analog inputs: " + error, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
